@@ -88,10 +88,11 @@ namespace Est4LiteDataBackupOnUpGrade
 
             DirectoryInfo directory = new DirectoryInfo(target.FullName);
 
-            if (directory.Exists)
+            string backupFolder = Path.GetFullPath(GlobalProperties.Est4LiteTempAppDataFolder) + Path.DirectorySeparatorChar;
+            if (directory.Exists && (directory.FullName + Path.DirectorySeparatorChar).StartsWith(backupFolder, StringComparison.OrdinalIgnoreCase))
             {
-                // Hides the target and every subfolder, since each recursive call reaches this
-                // step; restored folders get the flag too.
+                // Hides the backup folder and every subfolder of it; folders restored elsewhere
+                // stay visible.
                 directory.Attributes |= FileAttributes.Hidden;
             }
 
